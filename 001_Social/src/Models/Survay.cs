@@ -1,0 +1,37 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Social.Models
+{
+    /// <summary>
+    /// Holds one survey link. The notification is sent as "url", not as the property name "URL".
+    /// </summary>
+    public class Survay : INotifyPropertyChanged
+    {
+        private string url;
+
+        /// <summary>
+        /// Stored exactly as given. Nothing here checks that it is a well-formed address.
+        /// </summary>
+        public string URL
+        {
+            get { return url; }
+            set
+            {
+                if (url != value)
+                {
+                    url = value;
+                    OnPropertyChanged("url");
+                }
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        public void OnPropertyChanged([CallerMemberName]string prop = "")
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(prop));
+        }
+        public Survay() { }
+    }
+}
