@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 
 using Android.App;
 using Android.Content;
@@ -15,7 +14,7 @@ namespace Social.Droid
     [Activity(Label = "ActivityCustomUrlSchemeInterceptor", NoHistory = true, LaunchMode = LaunchMode.SingleTop)]
     [IntentFilter(new[] { Intent.ActionView },
         Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable },
-        DataSchemes = new[] { "com.companyx.social", "yxclientidplaceholder", "sdvdvdvasfdfwecwcwclksdvlsdlvl" }, DataPaths = new[] { "/", "/oauth2redirect", "//token" }, AutoVerify = true)]
+        DataSchemes = new[] { "com.dordedex.social", "yxYOUR-YANDEX-CLIENT-ID", "https" }, DataPaths = new[] { "/", "/oauth2redirect", "//token" }, AutoVerify = true)]
 
     public class ActivityCustomUrlSchemeInterceptor : Activity
     {

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Social.Droid.SQLite_Android))]
 namespace Social.Droid
 {
     public class SQLite_Android : ISQLite

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Social.MyScrollView), typeof(Social.Droid.ScrollViewExRenderer))]
 namespace Social.Droid
 {
     /// <summary>

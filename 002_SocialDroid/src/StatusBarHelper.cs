@@ -3,6 +3,7 @@ using Android.Views;
 using Social.Services;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Social.Droid.StatusBarHelper))]
 namespace Social.Droid
 {
 

@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using FFImageLoading.Work;
-using Plugin.Settings;
 using Social.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -185,7 +183,7 @@ namespace Social.Components
 			once = false;
 		}
 
-		async Task onyandex(object sender, EventArgs e)
+		async void onyandex(object sender, EventArgs e)
 		{
 			Grid img = yandex;
 			ContentView cv = (sender as ContentView);
@@ -204,7 +202,7 @@ namespace Social.Components
 			cv.IsEnabled = true;
 		}
 
-        async Task onfacebook(object sender, EventArgs e)
+        async void onfacebook(object sender, EventArgs e)
         {
             Grid img = facebook;
             ContentView cv = (sender as ContentView);
@@ -221,7 +219,7 @@ namespace Social.Components
             cv.IsEnabled = true;
         }
 
-        async Task ongoogle(object sender, EventArgs e)
+        async void ongoogle(object sender, EventArgs e)
         {
 			Grid img = google;
 			ContentView cv = (sender as ContentView);
@@ -239,7 +237,7 @@ namespace Social.Components
         }
         
 
-        async Task onsocial(object sender, EventArgs e)
+        async void onsocial(object sender, EventArgs e)
         {
             Grid img = social;
             ContentView cv = (sender as ContentView);

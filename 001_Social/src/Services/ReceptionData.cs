@@ -698,6 +698,7 @@ namespace Social.Services
                     t.Order_num = v.order_num;
                     t.Description = v.description;
                     t.Ref_location_id = v.ref_location_id;
+                    t.Location_name = v.location_name;
                     t.Is_today = v.is_today;
                     
                     listConferenceDay.Add(t);
@@ -787,6 +788,7 @@ namespace Social.Services
                     t.title = v.title;
                     t.description = v.description;
                     t.zipcode = v.zipcode;
+                    t.address = v.address;
 
 
                     listLocation.Add(t);

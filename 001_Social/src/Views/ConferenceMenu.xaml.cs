@@ -1,5 +1,4 @@
 using CarouselView.FormsPlugin.Abstractions;
-using FFImageLoading;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
@@ -34,7 +33,7 @@ namespace Social.Views
         private volatile bool searchlistupdated;
         private uint loadt;
         private volatile bool headermoving;
-        private tabbedheader th = null;
+        private tabbedheader th;
         private const int monthscount = 13;
         private bool sliding = true;
         private double HeaderMinHeight = 80;
@@ -428,6 +427,8 @@ namespace Social.Views
             if (once)
             {
                 once = false;
+                // пока список не обновлен, повторяем попытку
+                timer1 = new Timer(ontimer1, new TimerState(), 300, 1000);
             }
 
             ConferenceData d = new ConferenceData();

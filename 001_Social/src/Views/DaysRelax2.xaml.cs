@@ -1,11 +1,8 @@
 using System;
 
 using Xamarin.Forms;
-using Gestures;
 using Xamarin.Essentials;
 using Social.Components;
-using Social.Model;
-using static Social.Model.Model;
 
 namespace Social.Views
 {

@@ -13,6 +13,7 @@ using Xamarin.Auth.Presenters;
 using Newtonsoft.Json.Linq;
 using System.Text;
 using Plugin.Connectivity;
+using Social.Persistence;
 
 namespace Social.Views
 {
@@ -290,7 +291,7 @@ namespace Social.Views
                     sb.Append("Token = ").AppendLine(ea.Account.Properties["access_token"] ?? "");
                     string token = ea.Account.Properties["access_token"];
 
-                    OAuth2Request request = new OAuth2Request("GET", new Uri("https://login.yandex.ru/info?format=json&oauth_token=" + token), null, ea.Account);
+                    OAuth2Request request = new OAuth2Request("GET", new Uri("https://graph.facebook.com/me?fields=email,name,first_name,last_name"), null, ea.Account);
                     request.GetResponseAsync().ContinueWith(t =>
                     {
                         // when completed if there is not an error
@@ -302,8 +303,8 @@ namespace Social.Views
 
                             var o = JObject.Parse(response);
 
-                            string email = o["emails"]?[0].ToString();
-                            string displayName = o["display_name"]?.ToString();
+                            string email = o["email"]?.ToString();
+                            string displayName = o["name"]?.ToString();
                             string familyName = o["last_name"]?.ToString();
                             string givenName = o["first_name"]?.ToString();
 

@@ -1,0 +1,89 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Android;
+using Plugin.Connectivity;
+using Social.Droid;
+using Social.Views;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace Social.Tests
+{
+    public class StartTests : AppTest
+    {
+        public StartTests(PhoneFixture fx) : base(fx) { }
+
+        [Fact]
+        public async Task StartShowsMainPageThenTheEventsAndRecordsTheDevice()
+        {
+            await Launch();
+
+            Assert.Contains("screen: Social.Views.MainPage", fx.Screen.ToString());
+            Assert.IsType<MainActivity>(Forms.Context);
+            Assert.True(Host.StatusBarHidden);
+            Assert.Same(vars.mainp, vars.nav1.RootPage);
+            Assert.IsType<Drawer>(vars.nav1.CurrentPage);
+            Assert.Same(vars.mp, ((Drawer)vars.nav1.CurrentPage).Detail);
+            Assert.True(File.Exists(Path.Combine(fx.Phone.FilesDir, "social.db")));
+            Assert.Equal(4, App.database.ExecuteScalar<int>("SELECT count(*) FROM allconference"));
+            Assert.Equal(new NetworkStatus().GetConnectionType(CrossConnectivity.Current.ConnectionTypes), App.connectType);
+            Assert.Equal((int)EnergySaverStatus.Off, vars.powerstate);
+
+            Host.PowerSaveMode = true;
+            await Until(() => vars.powerstate == 1);
+            Host.PowerSaveMode = false;
+            await Until(() => vars.powerstate == (int)EnergySaverStatus.Off);
+        }
+
+        [Fact]
+        public async Task BackAsksBeforeLeavingAndClosesTheAppOnYes()
+        {
+            await Launch();
+
+            Host.PressBack();
+            Assert.Equal("Уверены, что хотите выйти из приложения?", Answer("Нет"));
+            await Task.Delay(300);
+            Assert.False(fx.Phone.Closed.IsCompleted);
+
+            Host.PressBack();
+            Answer("Да");
+            Assert.True(fx.Phone.Closed == await Task.WhenAny(fx.Phone.Closed, Task.Delay(Wait)), fx.Screen.ToString());
+            Assert.Null(Host.CurrentActivity);
+        }
+
+        [Fact]
+        public async Task BackClosesAnOpenSignInDialogFirst()
+        {
+            await Launch();
+            var c = await Main(() => vars.mp.allConference[0]);
+            await Main(async () =>
+            {
+                vars.mp.initauthdialog();
+                await vars.mp.authdialog.show(c);
+            });
+
+            Host.PressBack();
+            await Until(() => !vars.mp.authdialog.IsVisible && !vars.mp.authdialog.Shadow.IsVisible);
+            Assert.False(fx.Phone.Closed.IsCompleted);
+        }
+
+        [Fact]
+        public async Task ScrollBarsOfEveryMyScrollViewStayHidden()
+        {
+            await Launch();
+            var scroll = await Main(() => vars.mp.FindByName<MyScrollView>("menuscroll"));
+            var renderer = await Main(() => Platform.GetRenderer(scroll));
+            var native = Assert.IsType<ScrollViewExRenderer>(renderer);
+            native.HorizontalScrollBarEnabled = true;
+
+            await Main(() => { scroll.Opacity = 0.9; });
+
+            Assert.False(native.HorizontalScrollBarEnabled);
+            Assert.False(native.VerticalScrollBarEnabled);
+            Assert.False(native.GetChildAt(0).HorizontalScrollBarEnabled);
+        }
+    }
+}
