@@ -76,7 +76,7 @@ namespace Social.Tests
         protected static async Task Until(Func<bool> condition)
         {
             var end = DateTime.UtcNow + Wait;
-            while (!await Main(() => { try { return condition(); } catch (NullReferenceException) { return false; } }))
+            while (!await Main(() => { try { return condition(); } catch (Exception) { return false; } }))
             {
                 if (DateTime.UtcNow > end) throw new TimeoutException("the app did not get there");
                 await Task.Delay(50);

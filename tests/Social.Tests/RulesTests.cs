@@ -1,0 +1,51 @@
+using System.Threading.Tasks;
+using Plugin.Connectivity.Abstractions;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Social.Tests
+{
+    public class RulesTests : AppTest
+    {
+        public RulesTests(PhoneFixture fx) : base(fx) { }
+
+        [Fact]
+        public void TheConnectionIsNoneOrItsKinds()
+        {
+            var n = new NetworkStatus();
+            Assert.Equal("None", n.GetConnectionType(new ConnectionType[0]));
+            Assert.Equal("None", n.GetConnectionType(null));
+            foreach (var kind in new[] { ConnectionType.Cellular, ConnectionType.WiFi, ConnectionType.Desktop, ConnectionType.Wimax, ConnectionType.Other, ConnectionType.Bluetooth })
+                Assert.Equal(kind.ToString(), n.GetConnectionType(new[] { kind }));
+            Assert.Equal("WiFi, Cellular", n.GetConnectionType(new[] { ConnectionType.WiFi, ConnectionType.Cellular, ConnectionType.WiFi }));
+        }
+
+        [Fact]
+        public async Task MyLabelSizeIsTheNamedSizeTimesTheFactor()
+        {
+            await Launch();
+            await Main(() =>
+            {
+                var l = new MyLabel { NamedFontSize = NamedSize.Large };
+                Assert.Equal(Device.GetNamedSize(NamedSize.Large, l), l.FontSize);
+                l.FontSizeFactor = 0.5;
+                Assert.Equal(Device.GetNamedSize(NamedSize.Large, l) * 0.5, l.FontSize);
+                l.NamedFontSize = NamedSize.Micro;
+                Assert.Equal(Device.GetNamedSize(NamedSize.Micro, l) * 0.5, l.FontSize);
+                Assert.NotEqual(l.FontSize, new MyLabel { NamedFontSize = NamedSize.Large, FontSizeFactor = 0.5 }.FontSize);
+            });
+        }
+
+        [Fact]
+        public void AnEventResetsItsHeightsFromItsOverview()
+        {
+            var c = new Models.Conference { Overview = "x" };
+            Assert.Equal(140, c.Label_h);
+            Assert.Equal(130, c.Box_h);
+            c.Expand_h = 400;
+            Assert.Equal(130, c.Grid_offset);
+            c.Label_h = 54;
+            Assert.Equal(44, c.Box_h);
+        }
+    }
+}
