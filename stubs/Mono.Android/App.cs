@@ -15,8 +15,6 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
         public LaunchMode LaunchMode { get; set; }
@@ -192,7 +190,6 @@ namespace Android.Content
         public const string ActionView = "android.intent.action.VIEW";
         public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 
         public Intent(string action, Net.Uri uri)
         {

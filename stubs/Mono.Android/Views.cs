@@ -8,10 +8,7 @@ namespace Android.Views
     [Flags]
     public enum WindowManagerFlags
     {
-        KeepScreenOn = 0x80,
         Fullscreen = 0x400,
-        ForceNotFullscreen = 0x800,
-        TranslucentStatus = 0x4000000,
     }
 
     public class WindowManagerLayoutParams

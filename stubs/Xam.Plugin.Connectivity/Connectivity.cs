@@ -13,12 +13,10 @@ namespace Plugin.Connectivity.Abstractions
 
     public class ConnectivityChangedEventArgs : EventArgs
     {
-        public bool IsConnected { get; set; }
     }
 
     public interface IConnectivity
     {
-        bool IsConnected { get; }
         IEnumerable<ConnectionType> ConnectionTypes { get; }
         event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
     }
@@ -50,8 +48,6 @@ namespace Plugin.Connectivity
                 if (changed == null) NetworkChange.NetworkAddressChanged -= onaddresschanged;
             }
         }
-
-        public bool IsConnected => ConnectionTypes.Any();
 
         public IEnumerable<ConnectionType> ConnectionTypes
         {
@@ -85,7 +81,7 @@ namespace Plugin.Connectivity
 
         void onaddresschanged(object sender, EventArgs e)
         {
-            changed?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = IsConnected });
+            changed?.Invoke(this, new ConnectivityChangedEventArgs());
         }
     }
 }

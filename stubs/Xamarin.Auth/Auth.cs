@@ -66,12 +66,6 @@ namespace Xamarin.Auth
         {
             Error?.Invoke(this, new AuthenticatorErrorEventArgs(message, exception));
         }
-
-        public void OnCancelled()
-        {
-            BrowsingCompleted?.Invoke(this, EventArgs.Empty);
-            Completed?.Invoke(this, new AuthenticatorCompletedEventArgs(null));
-        }
     }
 
     public abstract class WebAuthenticator : Authenticator

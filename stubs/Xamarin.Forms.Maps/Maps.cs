@@ -32,7 +32,6 @@ namespace Xamarin.Forms.Maps
 
         public double Meters { get; }
         public double Miles => Meters / MetersPerMile;
-        public double Kilometers => Meters / 1000.0;
 
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
     }
@@ -76,7 +75,6 @@ namespace Xamarin.Forms.Maps
     public class Pin
     {
         public string Label { get; set; }
-        public string Address { get; set; }
         public Position Position { get; set; }
         public PinType Type { get; set; }
     }

@@ -21,25 +21,9 @@ namespace Social.Tests
     {
         public EventTests(PhoneFixture fx) : base(fx) { }
 
-        /// <summary>
-        /// The tab of a month: tabs run from six months before today.
-        /// </summary>
-        static int Tab(int year, int month)
-        {
-            var first = DateTime.Now.AddMonths(-6);
-            return (year - first.Year) * 12 + month - first.Month;
-        }
-
         static ConferenceMenu mp => vars.mp;
         static T Named<T>(string name) => mp.FindByName<T>(name);
         static monthelem[] Tabs => Named<Grid>("monthsgrid").Children.OfType<monthelem>().ToArray();
-
-        static Grid Card(int tab, int row)
-        {
-            var list = vars.months[tab].monthConferenceList;
-            var cell = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[row];
-            return (Grid)((StackLayout)cell.View).Children[0];
-        }
 
         [Fact]
         public async Task EventsAreCachedAndFiledUnderTheirMonths()

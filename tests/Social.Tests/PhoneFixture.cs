@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -92,6 +93,25 @@ namespace Social.Tests
                 .First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
             foreach (var r in target.GestureRecognizers.OfType<TapGestureRecognizer>()) r.SendTapped(target);
         });
+
+        /// <summary>
+        /// The tab of a month: tabs run from six months before today.
+        /// </summary>
+        protected static int Tab(int year, int month)
+        {
+            var first = DateTime.Now.AddMonths(-6);
+            return (year - first.Year) * 12 + month - first.Month;
+        }
+
+        /// <summary>
+        /// The grid of an event's card in a month's list.
+        /// </summary>
+        protected static Grid Card(int tab, int row)
+        {
+            var list = vars.months[tab].monthConferenceList;
+            var cell = (ViewCell)((ITemplatedItemsView<Cell>)list).TemplatedItems[row];
+            return (Grid)((StackLayout)cell.View).Children[0];
+        }
 
         protected static T Field<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);

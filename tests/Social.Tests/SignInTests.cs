@@ -22,8 +22,8 @@ namespace Social.Tests
             vars.userinfo = null;
             App.database.CreateTable<UserInfo>();
             App.database.DeleteAll<UserInfo>();
-            var c = await Main(() => vars.mp.allConference[0]);
-            await Main(async () => { vars.mp.initauthdialog(); await vars.mp.authdialog.show(c); });
+            await Tap(await Main(() => (Grid)Card(Tab(2019, 3), 0).FindByName("signeventbut")));
+            await Until(() => vars.mp.authdialog != null && vars.mp.authdialog.IsVisible && vars.mp.authdialog.Shadow.Opacity > 0.6);
         }
 
         [Theory]
