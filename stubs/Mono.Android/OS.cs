@@ -27,8 +27,6 @@ namespace Android.OS
         public static Looper MainLooper { get; private set; }
         public Thread Thread { get; private set; }
 
-        public static Looper MyLooper() => current;
-
         /// <summary>
         /// Makes the calling thread the main thread.
         /// </summary>
@@ -125,8 +123,6 @@ namespace Android.OS
         {
             this.looper = looper;
         }
-
-        public Looper Looper => looper;
 
         public bool Post(Action action)
         {

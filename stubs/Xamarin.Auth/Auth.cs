@@ -153,13 +153,10 @@ namespace Xamarin.Auth
     {
         readonly string text;
 
-        public Response(int statusCode, string text)
+        public Response(string text)
         {
-            StatusCode = statusCode;
             this.text = text;
         }
-
-        public int StatusCode { get; }
 
         public string GetResponseText() => text;
     }
@@ -194,7 +191,7 @@ namespace Xamarin.Auth
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
             using (var response = await client.SendAsync(request).ConfigureAwait(false))
             {
-                return new Response((int)response.StatusCode, await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+                return new Response(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
             }
         }
     }
