@@ -22,13 +22,16 @@ namespace Social
 
             ScreenWidth = Device.Info.ScaledScreenSize.Width;
 
-            vars.nav1 = new NavigationPage(new MainPage());
+            var main = new MainPage();
+            main.Appearing += OnMainPageAppearing;
+            vars.nav1 = new NavigationPage(main);
             MainPage = vars.nav1;
         }
 
-        protected override async void OnStart()
+        async void OnMainPageAppearing(object sender, System.EventArgs e)
         {
-            // MainPage has appeared and recorded the connection; the events page goes over it.
+            // MainPage has appeared and recorded the connection; the events page goes over it once.
+            ((Page)sender).Appearing -= OnMainPageAppearing;
             await vars.nav1.PushAsync(new Drawer(new ConferenceMenu()));
         }
     }

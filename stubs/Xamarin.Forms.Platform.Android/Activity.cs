@@ -14,6 +14,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         Application application;
         bool started;
+        bool resumed;
 
         protected void LoadApplication(Application application)
         {
@@ -37,7 +38,6 @@ namespace Xamarin.Forms.Platform.Android
                 if (e.PropertyName == nameof(Application.MainPage)) Platform.Show(application.MainPage);
             };
             foreach (var e in application.Descendants()) Platform.Attach(e);
-            Platform.Show(application.MainPage);
         }
 
         protected override void OnStart()
@@ -46,6 +46,18 @@ namespace Xamarin.Forms.Platform.Android
             if (application == null || started) return;
             started = true;
             application.SendStart();
+        }
+
+        /// <summary>
+        /// The pages come on screen when the activity first resumes, after the application has
+        /// started.
+        /// </summary>
+        protected override void OnResume()
+        {
+            base.OnResume();
+            if (application == null || resumed) return;
+            resumed = true;
+            Platform.Show(application.MainPage);
         }
 
         protected override void OnDestroy()
@@ -126,12 +138,16 @@ namespace Xamarin.Forms.Platform.Android
             Appear(page);
         }
 
+        /// <summary>
+        /// A page is shown, then sent Appearing; a NavigationPage shows its current page first,
+        /// since that page's Appearing may already push another.
+        /// </summary>
         static void Appear(Page page)
         {
-            page.SendAppearing();
+            if (page is NavigationPage nav) Appear(nav.CurrentPage);
             if (!(page is NavigationPage) && !(page is FlyoutPage))
                 global::Android.Host.Show(page.GetType().FullName + (string.IsNullOrWhiteSpace(page.Title) ? "" : " \"" + page.Title + "\""));
-            if (page is NavigationPage nav) Appear(nav.CurrentPage);
+            page.SendAppearing();
             if (page is FlyoutPage flyout)
             {
                 Appear(flyout.Flyout);

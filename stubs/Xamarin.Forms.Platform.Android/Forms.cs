@@ -1,5 +1,5 @@
-// Stand-in for Xamarin.Forms.Platform.Android (Android is not here): Forms' platform services on
-// the stand-in phone's main thread, and the activity that hosts a Forms application.
+// Stand-in for Xamarin.Forms.Platform.Android (Android is not here): Forms.Init, the renderer
+// attribute and Forms' platform services on the stand-in phone's main thread.
 using System;
 using System.IO;
 using System.Linq;

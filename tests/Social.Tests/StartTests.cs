@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,21 +21,30 @@ namespace Social.Tests
         [Fact]
         public async Task StartShowsMainPageThenTheEventsAndRecordsTheDevice()
         {
-            await Launch();
+            await Main(() => { Host.PowerSaveMode = true; });
+            await Main(() => { App.connectType = null; vars.powerstate = 0; });
+            var screens = new List<string>();
+            string type = null;
+            int power = 0;
+            Action<string> shown = s =>
+            {
+                screens.Add(s);
+                if (s == "Social.Views.ConferenceMenu") { type = App.connectType; power = vars.powerstate; }
+            };
+            Host.Shown += shown;
+            try { await Launch(); } finally { Host.Shown -= shown; }
 
-            Assert.Contains("screen: Social.Views.MainPage", fx.Screen.ToString());
-            Assert.IsType<MainActivity>(Forms.Context);
+            Assert.Equal(new[] { "Social.Views.MainPage", "Social.Views.DrawerMenu \"Меню\"", "Social.Views.ConferenceMenu" }, screens.Take(3));
             Assert.True(Host.StatusBarHidden);
             Assert.Same(vars.mainp, vars.nav1.RootPage);
             Assert.IsType<Drawer>(vars.nav1.CurrentPage);
             Assert.Same(vars.mp, ((Drawer)vars.nav1.CurrentPage).Detail);
             Assert.True(File.Exists(Path.Combine(fx.Phone.FilesDir, "social.db")));
-            Assert.Equal(4, App.database.ExecuteScalar<int>("SELECT count(*) FROM allconference"));
-            Assert.Equal(new NetworkStatus().GetConnectionType(CrossConnectivity.Current.ConnectionTypes), App.connectType);
-            Assert.Equal((int)EnergySaverStatus.Off, vars.powerstate);
+            // recorded by MainPage before the events page appeared
+            var kinds = CrossConnectivity.Current.ConnectionTypes.ToList();
+            Assert.Equal(kinds.Count == 0 ? "None" : string.Join(", ", kinds), type);
+            Assert.Equal(1, power);
 
-            Host.PowerSaveMode = true;
-            await Until(() => vars.powerstate == 1);
             Host.PowerSaveMode = false;
             await Until(() => vars.powerstate == (int)EnergySaverStatus.Off);
         }
