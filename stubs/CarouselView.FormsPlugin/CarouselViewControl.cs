@@ -6,9 +6,9 @@ using Xamarin.Forms;
 
 namespace CarouselView.FormsPlugin.Abstractions
 {
-    public enum CarouselViewOrientation { Horizontal, Vertical }
+    public enum CarouselViewOrientation { Horizontal }
 
-    public enum ScrollDirection { Left, Right, Up, Down }
+    public enum ScrollDirection { Left, Right }
 
     public class PositionSelectedEventArgs : EventArgs
     {

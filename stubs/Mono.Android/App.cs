@@ -37,15 +37,13 @@ namespace Android.App
 
     public class Activity : Context
     {
-        public Intent Intent { get; set; }
+        public Intent Intent { get; private set; }
         public Window Window { get; } = new Window();
         public bool IsFinishing { get; private set; }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
-        protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
 
         /// <summary>
@@ -62,8 +60,6 @@ namespace Android.App
             IsFinishing = true;
             Looper.Post(() =>
             {
-                OnPause();
-                OnStop();
                 OnDestroy();
                 bool last;
                 lock (Host.activities)
@@ -203,8 +199,8 @@ namespace Android.Content
             Component = type;
         }
 
-        public string Action { get; set; }
-        public Net.Uri Data { get; set; }
+        public string Action { get; }
+        public Net.Uri Data { get; }
         public Type Component { get; }
 
         public override string ToString() => "Intent { act=" + Action + (Data != null ? " dat=" + Data : "") + " }";
@@ -213,7 +209,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum LaunchMode { SingleTop }
 }
 
 namespace Android.Content.Res

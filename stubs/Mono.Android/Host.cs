@@ -28,7 +28,7 @@ namespace Android
         /// <summary>
         /// The folder the app's Assets/ were installed to.
         /// </summary>
-        public static string AssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
+        public static string AssetsPath { get; } = Path.Combine(AppContext.BaseDirectory, "Assets");
 
         internal static readonly List<Activity> activities = new List<Activity>();
 

@@ -22,7 +22,6 @@ namespace Android.OS
         readonly object gate = new object();
         readonly SortedDictionary<(long, long), Action> queue = new SortedDictionary<(long, long), Action>();
         long seq;
-        bool quit;
 
         public static Looper MainLooper { get; private set; }
         public Thread Thread { get; private set; }
@@ -38,8 +37,8 @@ namespace Android.OS
         }
 
         /// <summary>
-        /// Runs the calling thread's queue until Quit. An exception that reaches the loop ends it,
-        /// as an uncaught exception ends an app.
+        /// Runs the calling thread's queue. An exception that reaches the loop ends it, as an
+        /// uncaught exception ends an app.
         /// </summary>
         public static void Loop()
         {
@@ -51,7 +50,6 @@ namespace Android.OS
                 {
                     while (true)
                     {
-                        if (l.quit) return;
                         long now = clock.ElapsedMilliseconds;
                         if (l.queue.Count > 0)
                         {
@@ -75,7 +73,7 @@ namespace Android.OS
                 {
                     Console.Error.WriteLine("FATAL EXCEPTION: main\n" + e);
                     Crash = e;
-                    l.Quit();
+                    return;
                 }
             }
         }
@@ -89,15 +87,6 @@ namespace Android.OS
         {
             foreach (var k in q.Keys) return k;
             return default;
-        }
-
-        public void Quit()
-        {
-            lock (gate)
-            {
-                quit = true;
-                Monitor.PulseAll(gate);
-            }
         }
 
         internal void Enqueue(Action a, long delayMillis)

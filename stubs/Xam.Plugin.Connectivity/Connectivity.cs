@@ -9,7 +9,7 @@ using Plugin.Connectivity.Abstractions;
 
 namespace Plugin.Connectivity.Abstractions
 {
-    public enum ConnectionType { Cellular, WiFi, Desktop, Wimax, Other, Bluetooth }
+    public enum ConnectionType { Cellular, WiFi, Desktop, Other }
 
     public class ConnectivityChangedEventArgs : EventArgs
     {

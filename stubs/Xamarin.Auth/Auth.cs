@@ -13,13 +13,11 @@ namespace Xamarin.Auth
 {
     public class Account
     {
-        public Account(string username, IDictionary<string, string> properties)
+        public Account(IDictionary<string, string> properties)
         {
-            Username = username;
             Properties = new Dictionary<string, string>(properties);
         }
 
-        public string Username { get; set; }
         public Dictionary<string, string> Properties { get; }
     }
 
@@ -36,14 +34,12 @@ namespace Xamarin.Auth
 
     public class AuthenticatorErrorEventArgs : EventArgs
     {
-        public AuthenticatorErrorEventArgs(string message, Exception exception = null)
+        public AuthenticatorErrorEventArgs(string message)
         {
             Message = message;
-            Exception = exception;
         }
 
         public string Message { get; }
-        public Exception Exception { get; }
     }
 
     public abstract class Authenticator
@@ -62,9 +58,9 @@ namespace Xamarin.Auth
             Completed?.Invoke(this, new AuthenticatorCompletedEventArgs(account));
         }
 
-        public void OnError(string message, Exception exception = null)
+        public void OnError(string message)
         {
-            Error?.Invoke(this, new AuthenticatorErrorEventArgs(message, exception));
+            Error?.Invoke(this, new AuthenticatorErrorEventArgs(message));
         }
     }
 
@@ -82,8 +78,8 @@ namespace Xamarin.Auth
 
     public class OAuth2Authenticator : WebAuthenticator
     {
-        readonly string clientId, clientSecret, scope;
-        readonly Uri authorizeUrl, redirectUrl, accessTokenUrl;
+        readonly string clientId, scope;
+        readonly Uri authorizeUrl, redirectUrl;
         readonly string state = Guid.NewGuid().ToString("N");
 
         public OAuth2Authenticator(string clientId, string clientSecret, string scope, Uri authorizeUrl,
@@ -91,11 +87,9 @@ namespace Xamarin.Auth
             bool isUsingNativeUI = false)
         {
             this.clientId = clientId;
-            this.clientSecret = clientSecret;
             this.scope = scope;
             this.authorizeUrl = authorizeUrl;
             this.redirectUrl = redirectUrl;
-            this.accessTokenUrl = accessTokenUrl;
         }
 
         /// <summary>
@@ -145,7 +139,7 @@ namespace Xamarin.Auth
                 OnError("Expected access_token in access token response, but did not receive one.");
                 return;
             }
-            OnSucceeded(new Account("", values));
+            OnSucceeded(new Account(values));
         }
     }
 
@@ -260,8 +254,8 @@ namespace Xamarin.Auth.Presenters
                 }
                 catch (Exception e)
                 {
-                    if (ui != null) ui.Post(_ => authenticator.OnError(e.Message, e), null);
-                    else authenticator.OnError(e.Message, e);
+                    if (ui != null) ui.Post(_ => authenticator.OnError(e.Message), null);
+                    else authenticator.OnError(e.Message);
                 }
             });
         }

@@ -5,9 +5,9 @@ using System.Collections.ObjectModel;
 
 namespace Xamarin.Forms.Maps
 {
-    public enum MapType { Street, Satellite, Hybrid }
+    public enum MapType { Street }
 
-    public enum PinType { Generic, Place, SavedPin, SearchResult }
+    public enum PinType { Place }
 
     public struct Position
     {
@@ -31,7 +31,6 @@ namespace Xamarin.Forms.Maps
         }
 
         public double Meters { get; }
-        public double Miles => Meters / MetersPerMile;
 
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
     }

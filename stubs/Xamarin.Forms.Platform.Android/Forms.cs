@@ -50,18 +50,18 @@ namespace Xamarin.Forms
         /// The activity that called Init.
         /// </summary>
         public static Context Context { get; private set; }
-        public static bool IsInitialized { get; private set; }
+        static bool initialized;
 
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
-            if (IsInitialized) return;
+            if (initialized) return;
             Device.PlatformServices = new AndroidPlatformServices();
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            IsInitialized = true;
+            initialized = true;
         }
     }
 

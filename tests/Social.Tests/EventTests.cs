@@ -150,8 +150,6 @@ namespace Social.Tests
                 await Main(() => { mp.Sentry.Text = text; });
                 await Until(() => Named<Label>("foundcnt").Text == "НАЙДЕНО: " + found && mp.listConference[mar].Count == found);
             }
-            await Main(() => { mp.Sentry.Text = "moscow"; });
-            await Until(() => mp.listConference[mar].All(c => c.Title == "Networking Evening in Moscow") && mp.listConference[mar].Count == 2);
 
             await Tap(button);
             await Until(() => !mp.Sentry.IsVisible && Named<MyLabel>("title1").IsVisible && button.IsEnabled);

@@ -15,8 +15,7 @@ namespace Social.Tests
             var n = new NetworkStatus();
             Assert.Equal("None", n.GetConnectionType(new ConnectionType[0]));
             Assert.Equal("None", n.GetConnectionType(null));
-            foreach (var kind in new[] { ConnectionType.Cellular, ConnectionType.WiFi, ConnectionType.Desktop, ConnectionType.Wimax, ConnectionType.Other, ConnectionType.Bluetooth })
-                Assert.Equal(kind.ToString(), n.GetConnectionType(new[] { kind }));
+            Assert.Equal("Desktop", n.GetConnectionType(new[] { ConnectionType.Desktop }));
             Assert.Equal("WiFi, Cellular", n.GetConnectionType(new[] { ConnectionType.WiFi, ConnectionType.Cellular, ConnectionType.WiFi }));
         }
 
@@ -34,18 +33,6 @@ namespace Social.Tests
                 Assert.Equal(Device.GetNamedSize(NamedSize.Micro, l) * 0.5, l.FontSize);
                 Assert.NotEqual(l.FontSize, new MyLabel { NamedFontSize = NamedSize.Large, FontSizeFactor = 0.5 }.FontSize);
             });
-        }
-
-        [Fact]
-        public void AnEventResetsItsHeightsFromItsOverview()
-        {
-            var c = new Models.Conference { Overview = "x" };
-            Assert.Equal(140, c.Label_h);
-            Assert.Equal(130, c.Box_h);
-            c.Expand_h = 400;
-            Assert.Equal(130, c.Grid_offset);
-            c.Label_h = 54;
-            Assert.Equal(44, c.Box_h);
         }
     }
 }

@@ -78,7 +78,8 @@ namespace Social.Tests
 
             Host.PressBack();
             await Until(() => !vars.mp.authdialog.IsVisible && !vars.mp.authdialog.Shadow.IsVisible);
-            Assert.False(fx.Phone.Closed.IsCompleted);
+            // Back did not ask to leave
+            Assert.Throws<TimeoutException>(() => fx.Phone.NextAlert(TimeSpan.FromMilliseconds(500)));
         }
 
         [Fact]
