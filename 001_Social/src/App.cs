@@ -1,3 +1,4 @@
+using System;
 using Social.Services;
 using Social.Views;
 using SQLite;
@@ -28,7 +29,7 @@ namespace Social
             MainPage = vars.nav1;
         }
 
-        async void OnMainPageAppearing(object sender, System.EventArgs e)
+        async void OnMainPageAppearing(object sender, EventArgs e)
         {
             // MainPage has appeared and recorded the connection; the events page goes over it once.
             ((Page)sender).Appearing -= OnMainPageAppearing;
