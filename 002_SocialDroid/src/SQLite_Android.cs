@@ -25,7 +25,7 @@ namespace Social.Droid
                 var s = Forms.Context.Assets.Open(sqliteFilename);
 
                 using (FileStream outputStream = new FileStream
-                    (path1, FileMode.OpenOrCreate))
+                    (path1, FileMode.Create))
                 {
                     byte[] buffer = new byte[1024];
                     int length = buffer.Length;

@@ -3,6 +3,7 @@
 // and questions come from data.json beside it; questions and votes are kept while it runs. For each
 // provider it signs in the account that data.json holds for it, with a fresh token.
 using System.Collections.Concurrent;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -75,11 +76,12 @@ public static class Program
     static string str(JsonObject q, string name) => q[name]?.GetValue<string>();
 
     /// <summary>
-    /// System.Text.Json's default encoder writes a quote inside a value as \u0027, which the
-    /// app's quote swapping leaves alone.
+    /// Text in a value goes as it is, quotes and Cyrillic included, as a Node server writes it.
     /// </summary>
     static IResult reply(IEnumerable<JsonNode> items) =>
-        Results.Text(new JsonArray(items.Select(i => i.DeepClone()).ToArray()).ToJsonString(), "application/json");
+        Results.Text(new JsonArray(items.Select(i => i.DeepClone()).ToArray()).ToJsonString(relaxed), "application/json");
+
+    static readonly JsonSerializerOptions relaxed = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 }
 
 sealed class Store

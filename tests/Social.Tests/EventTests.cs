@@ -267,7 +267,9 @@ namespace Social.Tests
         [Fact]
         public async Task TheMainButtonOpensTheSideMenuWithTheUser()
         {
+            vars.userinfo = new UserInfo { family_name = "Орлова", given_name = "Елена", displayed_id = "", email = "elena@example.org" };
             await Launch();
+            Assert.Equal(("Орлова Елена", "elena@example.org"), await Main(() => (vars.drawermenu.FindByName<Label>("fio").Text, vars.drawermenu.FindByName<Label>("email").Text)));
             var main = await Main(() => Named<Grid>("HeaderTopPanel").Children[0]);
             vars.userinfo = null;
             await Tap(main);

@@ -41,12 +41,12 @@ namespace Social.Tests
         [Fact]
         public async Task AnAskedQuestionIsKeptAndAVoteRaisesItsRating()
         {
-            await data.AskQuestion("3", "Ирина", "Что \"нового\" в 'этом' сезоне?", "Иванов Пётр");
+            Assert.True(await data.AskQuestion("3", "Ирина", "Что \"нового\" в 'этом' сезоне?", "Иванов Пётр"));
             var q = Assert.Single((await data.ReceptionQuestions("3")).listQuestions);
             Assert.Equal("Что \"нового\" в 'этом' сезоне?", q.Question);
             Assert.Equal("0", q.Rating);
 
-            await data.VoteForQuestion(q.GUID, "device-1");
+            Assert.True(await data.VoteForQuestion(q.GUID, "device-1"));
             Assert.Equal("1", (await data.ReceptionQuestions("3")).listQuestions[0].Rating);
         }
 
@@ -123,6 +123,7 @@ namespace Social.Tests
             Assert.Equal(failed, (await data.ReceptionPerson("x", "ORG", "0")).message);
             Assert.Equal(failed, (await data.ReceptionConferenceDay("x")).message);
             Assert.Equal(failed, (await data.ReceptionLocation("x")).message);
+            Assert.False(await data.AskQuestion("x", "Ирина", "?", ""));
 
             var url = vars.cursettings.nodeUrl;
             vars.cursettings.nodeUrl = "http://127.0.0.1:1";
@@ -134,6 +135,7 @@ namespace Social.Tests
                 Assert.StartsWith("Данные отсутствуют, т.к. возникла ошибка: ", (await data.ReceptionQuestions("1")).message);
                 Assert.Empty((await data.ReceptionConferenceDay("1")).listConferenceDay);
                 Assert.Empty((await data.ReceptionLocation("1")).listLocation);
+                Assert.False(await data.VoteForQuestion("6f1c2a9e-4f7b-4d5e-9a41-0c3b8e2d1a01", "device-1"));
             }
             finally
             {

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Plugin.Connectivity.Abstractions;
+using Social.Models;
 using Xamarin.Forms;
 using Xunit;
 
@@ -17,6 +19,19 @@ namespace Social.Tests
             Assert.Equal("None", n.GetConnectionType(null));
             Assert.Equal("Desktop", n.GetConnectionType(new[] { ConnectionType.Desktop }));
             Assert.Equal("WiFi, Cellular", n.GetConnectionType(new[] { ConnectionType.WiFi, ConnectionType.Cellular, ConnectionType.WiFi }));
+        }
+
+        [Fact]
+        public void ModelsAnnounceAChangeUnderThePropertyName()
+        {
+            var names = new List<string>();
+            var p = new Person();
+            p.PropertyChanged += (o, e) => names.Add(e.PropertyName);
+            p.Org_name = "ООО «Ромашка»";
+            var s = new Survay();
+            s.PropertyChanged += (o, e) => names.Add(e.PropertyName);
+            s.URL = "http://localhost/survey";
+            Assert.Equal(new[] { nameof(Person.Org_name), nameof(Survay.URL) }, names);
         }
 
         [Fact]

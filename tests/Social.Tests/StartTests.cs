@@ -47,6 +47,16 @@ namespace Social.Tests
 
             Host.PowerSaveMode = false;
             await Until(() => vars.powerstate == (int)EnergySaverStatus.Off);
+
+            // a copy over a larger file leaves nothing of it behind
+            var files = Path.Combine(Path.GetTempPath(), "social-copy-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(files);
+            File.WriteAllBytes(Path.Combine(files, "social.db"), new byte[10000]);
+            var documents = Environment.GetEnvironmentVariable("XDG_DOCUMENTS_DIR");
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", files);
+            try { DependencyService.Get<Social.Services.ISQLite>().GetDatabasePath("social.db", "2"); }
+            finally { Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", documents); }
+            Assert.Equal(File.ReadAllBytes(Path.Combine(Host.AssetsPath, "social.db")), File.ReadAllBytes(Path.Combine(files, "social.db")));
         }
 
         [Fact]

@@ -11,8 +11,7 @@ namespace Social.Models
 {
     /// <summary>
     /// Bindable event model. Setters skip notification when the new value equals the stored one,
-    /// except Lat and Lon. Listeners receive exactly the string passed to OnPropertyChanged, so
-    /// renaming a property does not change what the setters with an explicit name announce.
+    /// except Lat and Lon.
     /// </summary>
     public class Conference : INotifyPropertyChanged
     {
@@ -340,7 +339,7 @@ namespace Social.Models
                 if (orgstructure_title != value)
                 {
                     orgstructure_title = value;
-                    OnPropertyChanged("orgstructure_title");
+                    OnPropertyChanged();
                 }
 
             }
@@ -353,7 +352,7 @@ namespace Social.Models
                 if (title != value)
                 {
                     title = value;
-                    OnPropertyChanged("title");
+                    OnPropertyChanged();
                 }
 
             }
@@ -366,7 +365,7 @@ namespace Social.Models
                 if (code != value)
                 {
                     code = value;
-                    OnPropertyChanged("code");
+                    OnPropertyChanged();
                 }
 
             }
@@ -379,7 +378,7 @@ namespace Social.Models
                 if (logo_url != value)
                 {
                     logo_url = value;
-                    OnPropertyChanged("logo_url");
+                    OnPropertyChanged();
                 }
 
             }
@@ -392,7 +391,7 @@ namespace Social.Models
                 if (image_url != value)
                 {
                     image_url = value;
-                    OnPropertyChanged("logo_url");
+                    OnPropertyChanged();
                 }
 
             }
@@ -406,7 +405,7 @@ namespace Social.Models
                 if (survey_url != value)
                 {
                     survey_url = value;
-                    OnPropertyChanged("survey");
+                    OnPropertyChanged();
                 }
 
             }
@@ -419,7 +418,7 @@ namespace Social.Models
                 if (person_qty != value)
                 {
                     person_qty = value;
-                    OnPropertyChanged("person_qty");
+                    OnPropertyChanged();
                 }
 
             }
@@ -432,7 +431,7 @@ namespace Social.Models
                 if (date_beg != value)
                 {
                     date_beg = value;
-                    OnPropertyChanged("date_beg");
+                    OnPropertyChanged();
                 }
 
             }
@@ -445,7 +444,7 @@ namespace Social.Models
                 if (time_beg != value)
                 {
                     time_beg = value;
-                    OnPropertyChanged("time_beg");
+                    OnPropertyChanged();
                 }
 
             }
@@ -458,7 +457,7 @@ namespace Social.Models
                 if (date_end != value)
                 {
                     date_end = value;
-                    OnPropertyChanged("date_end");
+                    OnPropertyChanged();
                 }
 
             }

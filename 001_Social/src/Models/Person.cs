@@ -7,8 +7,7 @@ using Xamarin.Forms;
 namespace Social.Models
 {
     /// <summary>
-    /// A participant card. Most setters notify under a lowercase field-style name, not the property
-    /// name. Only selected uses the caller's name.
+    /// A participant card. Each setter notifies under its property name.
     /// </summary>
     public class Person : INotifyPropertyChanged
     {
@@ -87,7 +86,7 @@ namespace Social.Models
                 if (employee_id != value)
                 {
                     employee_id = value;
-                    OnPropertyChanged("employee_id");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -99,7 +98,7 @@ namespace Social.Models
                 if (organization_sourse_id != value)
                 {
                     organization_sourse_id = value;
-                    OnPropertyChanged("organization_sourse_id");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -112,7 +111,7 @@ namespace Social.Models
                 if (org_name != value)
                 {
                     org_name = value;
-                    OnPropertyChanged("org_name");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -124,7 +123,7 @@ namespace Social.Models
                 if (fio != value)
                 {
                     fio = value;
-                    OnPropertyChanged("fio");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -136,7 +135,7 @@ namespace Social.Models
                 if (surname != value)
                 {
                     surname = value;
-                    OnPropertyChanged("surname");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -148,7 +147,7 @@ namespace Social.Models
                 if (name != value)
                 {
                     name = value;
-                    OnPropertyChanged("name");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -160,7 +159,7 @@ namespace Social.Models
                 if (patronymic != value)
                 {
                     patronymic = value;
-                    OnPropertyChanged("patronymic");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -172,7 +171,7 @@ namespace Social.Models
                 if (post != value)
                 {
                     post = value;
-                    OnPropertyChanged("post");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -184,7 +183,7 @@ namespace Social.Models
                 if (photo_url != value)
                 {
                     photo_url = value;
-                    OnPropertyChanged("photo_url");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -196,7 +195,7 @@ namespace Social.Models
                 if (about != value)
                 {
                     about = value;
-                    OnPropertyChanged("about");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -208,7 +207,7 @@ namespace Social.Models
                 if (phone != value)
                 {
                     phone = value;
-                    OnPropertyChanged("phone");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -220,7 +219,7 @@ namespace Social.Models
                 if (email != value)
                 {
                     email = value;
-                    OnPropertyChanged("email");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -232,7 +231,7 @@ namespace Social.Models
                 if (role_code != value)
                 {
                     role_code = value;
-                    OnPropertyChanged("role_code");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -249,7 +248,7 @@ namespace Social.Models
                 if (fio_manag != value)
                 {
                     fio_manag = value;
-                    OnPropertyChanged("fio_manag");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -262,7 +261,7 @@ namespace Social.Models
                 if (org_name_manag != value)
                 {
                     org_name_manag = value;
-                    OnPropertyChanged("org_name_manag");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -275,7 +274,7 @@ namespace Social.Models
                 if (current_person != value)
                 {
                     current_person = value;
-                    OnPropertyChanged("current_person");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -288,7 +287,7 @@ namespace Social.Models
                 if (post_visible != value)
                 {
                     post_visible = value;
-                    OnPropertyChanged("post_visible");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -300,7 +299,7 @@ namespace Social.Models
                 if (phone_visible != value)
                 {
                     phone_visible = value;
-                    OnPropertyChanged("phone_visible");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -313,7 +312,7 @@ namespace Social.Models
                 if (email_visible != value)
                 {
                     email_visible = value;
-                    OnPropertyChanged("email_visible");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -325,7 +324,7 @@ namespace Social.Models
                 if (orgname_visible != value)
                 {
                     orgname_visible = value;
-                    OnPropertyChanged("orgname_visible");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -337,7 +336,7 @@ namespace Social.Models
                 if (footer_visible != value)
                 {
                     footer_visible = value;
-                    OnPropertyChanged("footer_visible");
+                    OnPropertyChanged();
                 }
             }
         }
@@ -352,7 +351,7 @@ namespace Social.Models
                 if (org_name_manag_visible != value)
                 {
                     org_name_manag_visible = value;
-                    OnPropertyChanged("org_name_manag_visible");
+                    OnPropertyChanged();
                 }
             }
         }

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 namespace Social.Models
 {
     /// <summary>
-    /// Holds one survey link. The notification is sent as "url", not as the property name "URL".
+    /// Holds one survey link.
     /// </summary>
     public class Survay : INotifyPropertyChanged
     {
@@ -21,7 +21,7 @@ namespace Social.Models
                 if (url != value)
                 {
                     url = value;
-                    OnPropertyChanged("url");
+                    OnPropertyChanged();
                 }
             }
         }

@@ -121,10 +121,8 @@ namespace Social.Services
                     if ((!string.IsNullOrEmpty(content)) && (content != "{}"))
                     {
 
-                        // Switching to single quotes and wrapping the array under an 'Everything'
-                        // key lets the reply deserialize into the root object; Newtonsoft.Json
-                        // accepts single-quoted strings.
-                        content = content.Replace("\"", "'");
+                        // Wrapping the array under an 'Everything' key lets the reply deserialize
+                        // into the root object.
                         content = "{'Everything':" + content + "}";
                         jlistQuestions = JsonConvert.DeserializeObject<QuestionsRootObject>(content).QuestionsJSONs;
 
@@ -196,10 +194,10 @@ namespace Social.Services
         #region VoteForQuestion
 
         /// <summary>
-        /// Finishes the same way whether the vote succeeds, fails or throws. The caller gets no
-        /// result.
+        /// True when the server took the vote; false when it answers with an error or cannot be
+        /// reached.
         /// </summary>
-        public async Task VoteForQuestion(string guid,string devid)
+        public async Task<bool> VoteForQuestion(string guid,string devid)
         {
             var uri = new Uri(string.Format(vars.cursettings.nodeUrl + "/voteforquestion", string.Empty));
 
@@ -229,11 +227,13 @@ namespace Social.Services
                         content = "{'Everything':" + content + "}";
                     }
 
+                    return true;
                 }
             }
             catch (Exception)
             {
             }
+            return false;
         }
 
         #endregion
@@ -241,10 +241,10 @@ namespace Social.Services
         #region AskQuestion
 
         /// <summary>
-        /// Posts a new question for the event. Errors are caught, and nothing is returned either
-        /// way.
+        /// Posts a new question for the event. True when the server took it; errors are caught and
+        /// give false.
         /// </summary>
-        public async Task AskQuestion(string idConf,string author,string question,string speaker)
+        public async Task<bool> AskQuestion(string idConf,string author,string question,string speaker)
         {
             var uri = new Uri(string.Format(vars.cursettings.nodeUrl + "/askquestion", string.Empty));
 
@@ -280,11 +280,13 @@ namespace Social.Services
                         content = "{'Everything':" + content + "}";
                     }
                     
+                    return true;
                 }
             }
             catch (Exception)
             {
             }
+            return false;
         }
 
         #endregion
@@ -446,7 +448,6 @@ namespace Social.Services
                     if ((!string.IsNullOrEmpty(content)) && (content != "{}"))
                     {
 
-                        content = content.Replace("\"", "'");
                         content = "{'Everything':" + content + "}";
                         jlistPerson = JsonConvert.DeserializeObject<PersonRootObject>(content).PersonJSONs;
 
@@ -485,9 +486,8 @@ namespace Social.Services
                             v.org_name = v.org_name.Trim();
 
                             // The part before the first '*' becomes the managing-organisation
-                            // name. With no '*', IndexOf is -1, Substring throws, and the catch
-                            // leaves org_name and post only partly converted.
-                            v.org_name_manag = toword(v.org_name.Substring(0, v.org_name.IndexOf('*')));
+                            // name; with no '*' it is the whole name.
+                            v.org_name_manag = toword(v.org_name.Split('*')[0]);
 
                             v.post = toword(v.post);
 
@@ -495,7 +495,7 @@ namespace Social.Services
                             // text before the first '*' is kept, so the split below yields one
                             // segment. Otherwise every segment is passed on.
                             if (v.org_name.ToUpper().IndexOf("АО 'СЕВЕРСТАЛЬ МЕНЕДЖМЕНТ'") == -1)
-                                v.org_name = v.org_name.Substring(0, v.org_name.IndexOf('*'));
+                                v.org_name = v.org_name.Split('*')[0];
 
                             if (v.org_name[v.org_name.Length - 1] == '*') v.org_name = v.org_name.Substring(0, v.org_name.Length - 1);
 
@@ -552,7 +552,7 @@ namespace Social.Services
                         {
 
                             v.org_name = v.org_name.Trim();
-                            v.org_name_manag = toword(v.org_name.Substring(0, v.org_name.IndexOf('*')));
+                            v.org_name_manag = toword(v.org_name.Split('*')[0]);
                             v.post = toword(v.post);
 
                             //записываем найденное к выводу
@@ -663,7 +663,6 @@ namespace Social.Services
                     if ((!string.IsNullOrEmpty(content)) && (content != "{}"))
                     {
 
-                        content = content.Replace("\"", "'");
                         content = "{'Everything':" + content + "}";
                         jlistConferenceDay = JsonConvert.DeserializeObject<ConferenceDayRootObject>(content).ConferenceDayJSONs;
 
@@ -750,7 +749,6 @@ namespace Social.Services
                     if ((!string.IsNullOrEmpty(content)) && (content != "{}"))
                     {
 
-                        content = content.Replace("\"", "'");
                         content = "{'Everything':" + content + "}";
                         jlistLocation = JsonConvert.DeserializeObject<LocationRootObject>(content).LocationJSONs;
 

@@ -58,8 +58,8 @@ namespace Social.Views
 
             fio.Text = nam;
             // Takes the first character of the displayed id as the avatar letter; an empty id
-            // throws here.
-            symbol.Text = vars.userinfo.displayed_id?.ToString()[0].ToString();
+            // gives none.
+            symbol.Text = string.IsNullOrEmpty(vars.userinfo.displayed_id) ? "" : vars.userinfo.displayed_id.Substring(0, 1);
             email.Text = vars.userinfo.email;
             avatarcircle.IsVisible = true;
             noauth.IsVisible = false;
@@ -87,7 +87,7 @@ namespace Social.Views
         {
           if (vars.mdp.IsPresented)
           {
-            // Swallows errors, such as an empty displayed id, so the gesture flag is still set.
+            // Swallows errors so the gesture flag is still set.
             try
             {
               if (vars.userinfo != null)
@@ -99,7 +99,7 @@ namespace Social.Views
                 }
 
                 fio.Text = nam;
-                symbol.Text = vars.userinfo.displayed_id?.ToString()[0].ToString();
+                symbol.Text = string.IsNullOrEmpty(vars.userinfo.displayed_id) ? "" : vars.userinfo.displayed_id.Substring(0, 1);
                 email.Text = vars.userinfo.email;
                 avatarcircle.IsVisible = true;
                 noauth.IsVisible = false;

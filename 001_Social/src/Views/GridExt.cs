@@ -58,8 +58,8 @@ namespace Social.Views
                     {
                         i += step;
                         // On shrinking, the written height is one unit above the counter,
-                        // mirroring the growing branch.
-                        g.RowDefinitions[rownum].Height = new GridLength(i + 1, GridUnitType.Absolute);
+                        // mirroring the growing branch, and never below zero.
+                        g.RowDefinitions[rownum].Height = new GridLength(Math.Max(i + 1, 0), GridUnitType.Absolute);
                         await Task.Delay(1);
                         if (Math.Abs(step) > 10)
                             step++;
@@ -75,7 +75,7 @@ namespace Social.Views
             try {
                 
                 // The sign of dy is dropped, so rownum1 always grows and rownum2 always shrinks by
-                // the same amounts, keeping their sum fixed.
+                // the same amounts, keeping their sum fixed until rownum2 reaches zero.
                 dy = Math.Abs(dy);
                 time = (int)(time / 40f);
                 double start = 0;
@@ -96,7 +96,7 @@ namespace Social.Views
                     i1 += step;
                     i2 -= step;
                     g.RowDefinitions[rownum1].Height = new GridLength(i1, GridUnitType.Absolute);
-                    g.RowDefinitions[rownum2].Height = new GridLength(i2, GridUnitType.Absolute);
+                    g.RowDefinitions[rownum2].Height = new GridLength(Math.Max(i2, 0), GridUnitType.Absolute);
 
                     await Task.Delay(1);
                     if (Math.Abs(step) > 10)
@@ -147,7 +147,7 @@ namespace Social.Views
                         i += step;
                         g.HeightRequest += step;
                         await Task.Delay(1);
-                        g.RowDefinitions[rownum].Height = new GridLength(i + 1, GridUnitType.Absolute);
+                        g.RowDefinitions[rownum].Height = new GridLength(Math.Max(i + 1, 0), GridUnitType.Absolute);
                         await Task.Delay(1);
                         if (Math.Abs(step) > 10)
                             step++;
@@ -199,7 +199,7 @@ namespace Social.Views
                     while (i > start + dy)
                     {
                         i += step;
-                        g.RowDefinitions[rownum].Height = new GridLength(i + 1, GridUnitType.Absolute);
+                        g.RowDefinitions[rownum].Height = new GridLength(Math.Max(i + 1, 0), GridUnitType.Absolute);
                         await Task.Delay(1);
                         if (vc != null)
                             vc.ForceUpdateSize();

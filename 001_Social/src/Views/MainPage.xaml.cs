@@ -134,9 +134,9 @@ namespace Social.Views
                     OAuth2Request request = new OAuth2Request("GET", new Uri("https://www.googleapis.com/plus/v1/people/me"), null, ea.Account);
                     request.GetResponseAsync().ContinueWith(t =>
                     {
-                        // when completed if there is not an error
+                        // when completed; an error is shown as an authentication error
 
-                        if (!t.IsFaulted)
+                        try
                         {
                             var response = t.Result.GetResponseText();
                             sb.AppendLine(response ?? "");
@@ -149,6 +149,10 @@ namespace Social.Views
                             string givenName = o["givenName"]?.ToString();
 
                             login(email, displayName, familyName, givenName, token, vars.provider);                            
+                        }
+                        catch (Exception ex)
+                        {
+                            Device.BeginInvokeOnMainThread(() => vars.mp.DisplayAlert("Authentication Error", "Error = " + ex.GetBaseException().Message, "OK"));
                         }
                     });
                 }               
@@ -214,9 +218,9 @@ namespace Social.Views
                     OAuth2Request request = new OAuth2Request("GET", new Uri("https://login.yandex.ru/info?format=json&oauth_token="+token), null, ea.Account);
                     request.GetResponseAsync().ContinueWith(t =>
                     {
-                        // when completed if there is not an error
+                        // when completed; an error is shown as an authentication error
 
-                        if (!t.IsFaulted)
+                        try
                         {
                             var response = t.Result.GetResponseText();                            
                             sb.AppendLine(response ?? "");
@@ -229,6 +233,10 @@ namespace Social.Views
                             string givenName = o["first_name"]?.ToString();
 
                             login(email, displayName, familyName, givenName, token, vars.provider);
+                        }
+                        catch (Exception ex)
+                        {
+                            Device.BeginInvokeOnMainThread(() => vars.mp.DisplayAlert("Authentication Error", "Error = " + ex.GetBaseException().Message, "OK"));
                         }
                     }); 
                 }                
@@ -294,9 +302,9 @@ namespace Social.Views
                     OAuth2Request request = new OAuth2Request("GET", new Uri("https://graph.facebook.com/me?fields=email,name,first_name,last_name"), null, ea.Account);
                     request.GetResponseAsync().ContinueWith(t =>
                     {
-                        // when completed if there is not an error
+                        // when completed; an error is shown as an authentication error
 
-                        if (!t.IsFaulted)
+                        try
                         {
                             var response = t.Result.GetResponseText();
                             sb.AppendLine(response ?? "");
@@ -309,6 +317,10 @@ namespace Social.Views
                             string givenName = o["first_name"]?.ToString();
 
                             login(email, displayName, familyName, givenName, token, vars.provider);
+                        }
+                        catch (Exception ex)
+                        {
+                            Device.BeginInvokeOnMainThread(() => vars.mp.DisplayAlert("Authentication Error", "Error = " + ex.GetBaseException().Message, "OK"));
                         }
                     });
                 }                
