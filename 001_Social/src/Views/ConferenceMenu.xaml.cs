@@ -140,10 +140,10 @@ namespace Social.Views
                 DependencyService.Get<IStatusBar>().HideStatusBar();
             }
 
-            double b = 1.0;
-            if (Device.RuntimePlatform == "Android") b = 1.0;
-            if (Device.RuntimePlatform == "iOS") b = 1.0;
-            BindingContext = new b<double>(b);
+            double titlefactor = 1.0;
+            if (Device.RuntimePlatform == "Android") titlefactor = 1.0;
+            if (Device.RuntimePlatform == "iOS") titlefactor = 1.0;
+            BindingContext = new TitleBinding<double>(titlefactor);
 
             InitializeComponent();
 

@@ -3,11 +3,11 @@ namespace Social.Helpers
     /// <summary>
     /// Binding context of a page: the scale of its title font.
     /// </summary>
-    public class b<T>
+    public class TitleBinding<T>
     {
         public T TitleFactor { get; set; }
 
-        public b(T titleFactor)
+        public TitleBinding(T titleFactor)
         {
             TitleFactor = titleFactor;
         }
