@@ -14,24 +14,23 @@ namespace Social.Droid
 
         public string GetDatabasePath(string sqliteFilename, string sqliteFileVersion)
         {
-            string documentsPath1 =
+            string documentsPath =
                         Environment.GetFolderPath(Environment.SpecialFolder.Personal);// Documents folder
-            string path1 = Path.Combine(documentsPath1, sqliteFilename);
+            string path = Path.Combine(documentsPath, sqliteFilename);
 
             // The asset is copied when the file is missing or the version is anything other than
             // "1", so any other version recopies on every call.
-            if (!File.Exists(path1) || sqliteFileVersion != "1")
+            if (!File.Exists(path) || sqliteFileVersion != "1")
             {
                 var s = Forms.Context.Assets.Open(sqliteFilename);
 
                 using (FileStream outputStream = new FileStream
-                    (path1, FileMode.Create))
+                    (path, FileMode.Create))
                 {
                     byte[] buffer = new byte[1024];
-                    int length = buffer.Length;
                     int bytesRead = 0;
                     // Copies in 1024-byte chunks until Read returns 0 at the end of the asset.
-                    while ((bytesRead = s.Read(buffer, 0, length)) > 0)
+                    while ((bytesRead = s.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         outputStream.Write(buffer, 0, bytesRead);
                     }
@@ -40,7 +39,7 @@ namespace Social.Droid
                     s.Close();
                 }
             }
-            return path1;
+            return path;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Social.Droid
                 if (e.OldElement != null)
                     e.OldElement.PropertyChanged -= this.OnElementPropertyChanged;
 
-                e.NewElement.PropertyChanged += new PropertyChangedEventHandler(OnElementPropertyChanged);
+                e.NewElement.PropertyChanged += this.OnElementPropertyChanged;
             }
             catch
             { }

@@ -185,7 +185,6 @@ namespace Social.Components
 
 		async void onyandex(object sender, EventArgs e)
 		{
-			Grid img = yandex;
 			ContentView cv = (sender as ContentView);
 			// The button is disabled during the press animation so repeated taps do not start a
 			// second sign-in.
@@ -193,8 +192,8 @@ namespace Social.Components
 			cv.IsEnabled = false;
 			if (vars.powerstate != 1)
 			{
-				await img.ScaleTo(0.9, 100);
-				await img.ScaleTo(1, 100);
+				await yandex.ScaleTo(0.9, 100);
+				await yandex.ScaleTo(1, 100);
 			}
 
             vars.mainp.authYandex();
@@ -204,14 +203,13 @@ namespace Social.Components
 
         async void onfacebook(object sender, EventArgs e)
         {
-            Grid img = facebook;
             ContentView cv = (sender as ContentView);
             if (!cv.IsEnabled) return;
             cv.IsEnabled = false;
             if (vars.powerstate != 1)
             {
-                await img.ScaleTo(0.9, 100);
-                await img.ScaleTo(1, 100);
+                await facebook.ScaleTo(0.9, 100);
+                await facebook.ScaleTo(1, 100);
             }
 
             vars.mainp.authFacebook();
@@ -221,14 +219,13 @@ namespace Social.Components
 
         async void ongoogle(object sender, EventArgs e)
         {
-			Grid img = google;
 			ContentView cv = (sender as ContentView);
 			if (!cv.IsEnabled) return;
 			cv.IsEnabled = false;
 			if (vars.powerstate != 1)
 			{
-				await img.ScaleTo(0.9, 100);
-				await img.ScaleTo(1, 100);
+				await google.ScaleTo(0.9, 100);
+				await google.ScaleTo(1, 100);
 			}
 
 			vars.mainp.authGoogle();
@@ -239,14 +236,13 @@ namespace Social.Components
 
         async void onsocial(object sender, EventArgs e)
         {
-            Grid img = social;
             ContentView cv = (sender as ContentView);
             if (!cv.IsEnabled) return;
             cv.IsEnabled = false;
 			if (vars.powerstate != 1)
 			{
-				await img.ScaleTo(0.9, 100);
-				await img.ScaleTo(1, 100);
+				await social.ScaleTo(0.9, 100);
+				await social.ScaleTo(1, 100);
 			}
 			// The name needs at least 2 characters, the e-mail at least 5 with an "@", and the
 			// password at least 3.

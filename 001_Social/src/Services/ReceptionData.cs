@@ -511,9 +511,6 @@ namespace Social.Services
                             {
                                 for (int i = 0; i < ss.Length; i++)
                                 {
-                                    string ts = ss[i].ToUpper();
-
-
 
                                     // At most the first two segments are kept, each followed by "
                                     // •". For "A*B*C", result is "A •B •", and the trim below

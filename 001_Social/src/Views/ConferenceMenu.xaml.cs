@@ -86,8 +86,7 @@ namespace Social.Views
             }
 
             // Sets the thread culture so month names in captions come out in Russian.
-            CultureInfo ci = new CultureInfo("ru-RU");
-            Thread.CurrentThread.CurrentCulture = ci;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
             DateTime curdatetime = DateTime.Now;
             // Tabs cover 13 months starting six months back, so index 6 is the current month; the
             // carousel is opened at position 6 for that reason.
@@ -100,8 +99,7 @@ namespace Social.Views
                 Grid.SetRowSpan(me, 2);
 
                 // Caption is the uppercased month name and year plus a "г" suffix.
-                string ds = curdatetime.ToString("MMMM yyyy").ToUpper() + "г";
-                me.caption.Text = ds;
+                me.caption.Text = curdatetime.ToString("MMMM yyyy").ToUpper() + "г";
                 th.mymonths[i] = curdatetime;
                 th.cap[i] = me.caption;
                 th.menu[i] = me.Menu;
@@ -161,9 +159,7 @@ namespace Social.Views
                 createmenu();
                 await Task.Delay(200);
                 await setmenu(carousel.Position, false, true);
-                bool upd = await UpdateConfMenuList();
-
-                listupdated = upd;
+                listupdated = await UpdateConfMenuList();
             });
         }
 
@@ -259,8 +255,7 @@ namespace Social.Views
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    bool r = await UpdateConfMenuList();
-                    listupdated = r;
+                    listupdated = await UpdateConfMenuList();
                 });
             }
             if (!listupdated) timer1.Change(300, 1000);
@@ -550,9 +545,8 @@ namespace Social.Views
                 }
             }
             catch { }
-            bool ret = true;
             loadFinish();
-            return ret;
+            return true;
         }
 
         private async void OnScrolled(object sender, Xamarin.Forms.ScrolledEventArgs e)
@@ -627,7 +621,7 @@ namespace Social.Views
             // Header buttons fade out over the first half of the hide range: at translation -40
             // (half of 80) opacity reaches 0. Values are snapped to 0 below 0.1 and to 1 above
             // 0.9.
-            opacity = (1.0 - Math.Abs(translation / (float)(HeaderMinHeight * 0.5)));
+            opacity = (1.0 - Math.Abs(translation / (HeaderMinHeight * 0.5)));
             if (opacity < 0.1f) opacity = 0f;
             if (opacity > 0.9f) opacity = 1.0f;
 

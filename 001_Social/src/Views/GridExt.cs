@@ -17,7 +17,7 @@ namespace Social.Views
             try {
                 // Time becomes a step count at 40 ms per step, e.g. 400 ms gives 10 steps;
                 // anything under 40 ms is raised to one step below.
-                time = (int)(time / 40f);
+                time = time / 40;
                 double start = 0;
                 // A row that is not absolute (star or auto) is treated as starting from zero
                 // height.
@@ -28,7 +28,7 @@ namespace Social.Views
                 // Example: dy 120 over 10 steps gives step 12; steps larger than 10 shrink by one
                 // per tick, so the motion slows toward the end and can overshoot start + dy by up
                 // to one step.
-                var step = (int)(dy / (float)time);
+                var step = dy / time;
                 // When dy is smaller than the step count the integer step would truncate to zero
                 // and the loop would never end, so the step becomes plus or minus one. A dy of
                 // zero skips the loops entirely.
@@ -77,14 +77,14 @@ namespace Social.Views
                 // The sign of dy is dropped, so rownum1 always grows and rownum2 always shrinks by
                 // the same amounts, keeping their sum fixed until rownum2 reaches zero.
                 dy = Math.Abs(dy);
-                time = (int)(time / 40f);
+                time = time / 40;
                 double start = 0;
                 if (g.RowDefinitions[rownum1].Height.IsAbsolute) start = g.RowDefinitions[rownum1].Height.Value;
                 var i1 = start;
                 var i2 = g.RowDefinitions[rownum2].Height.Value;
                 if (time < 1)
                     time = 1;
-                var step = (int)(dy / (float)time);
+                var step = dy / time;
                 if (Math.Abs(step) < 1)
                     step = Math.Sign(dy);
                 var op = g.Opacity;
@@ -112,13 +112,13 @@ namespace Social.Views
         {
             try
             {
-                time = (int)(time / 40f);
+                time = time / 40;
                 double start = 0;
                 if (g.RowDefinitions[rownum].Height.IsAbsolute) start = g.RowDefinitions[rownum].Height.Value;
                 var i = start;
                 if (time < 1)
                     time = 1;
-                var step = (int)(dy / (float)time);
+                var step = dy / time;
                 if (Math.Abs(step) < 1)
                     step = Math.Sign(dy);
                 var op = g.Opacity;
@@ -168,13 +168,13 @@ namespace Social.Views
         {
             try
             {
-                time = (int)(time / 40f);
+                time = time / 40;
                 double start = 0;
                 if (g.RowDefinitions[rownum].Height.IsAbsolute) start = g.RowDefinitions[rownum].Height.Value;
                 var i = start;
                 if (time < 1)
                     time = 1;
-                var step = (int)(dy / (float)time);
+                var step = dy / time;
                 if (Math.Abs(step) < 1)
                     step = Math.Sign(dy);
                 var op = g.Opacity;
