@@ -186,13 +186,13 @@ namespace Social.Models
             oMap.Pins.Add(new Pin() { Label = Adress, Position = oPosition, Type=PinType.Place });
             oGrid.Children.Add(oMap, 0, 0);
 
-            var oLabel = new Image() { Margin = new Thickness(5, 6, 0, 0), WidthRequest=50,  HeightRequest=50, VerticalOptions = LayoutOptions.Start, HorizontalOptions=LayoutOptions.Start};
-            oLabel.Source = "expand_map.png";
-            oLabel.Aspect = Aspect.AspectFit;
+            var oIcon = new Image() { Margin = new Thickness(5, 6, 0, 0), WidthRequest=50,  HeightRequest=50, VerticalOptions = LayoutOptions.Start, HorizontalOptions=LayoutOptions.Start};
+            oIcon.Source = "expand_map.png";
+            oIcon.Aspect = Aspect.AspectFit;
             var tapGestureRecognizer = new TapGestureRecognizer();
             tapGestureRecognizer.NumberOfTapsRequired = 1;
-            oLabel.GestureRecognizers.Add(tapGestureRecognizer);
-            oGrid.Children.Add(oLabel, 0, 0);
+            oIcon.GestureRecognizers.Add(tapGestureRecognizer);
+            oGrid.Children.Add(oIcon, 0, 0);
 
             return oGrid;
         }

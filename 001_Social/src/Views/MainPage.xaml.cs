@@ -413,16 +413,16 @@ namespace Social.Views
 
             try
             {
-                List<Resources> supplierlist = data.listResources;
+                List<Resources> list = data.listResources;
                 // создаем таблицу, если она не создана
                 App.database.CreateTable<AllResources>();
                 //удалим старые данные
                 string q1 = "DELETE FROM allresources WHERE ( (conference_id= ?) AND (ref_type_resource_id= ?) )";
-                App.database.Execute(q1, supplierlist[0].Conference_id, ref_type_resource_id);
+                App.database.Execute(q1, list[0].Conference_id, ref_type_resource_id);
 
                 List<AllResources> al = new List<AllResources>();
 
-                foreach (Resources s in supplierlist)
+                foreach (Resources s in list)
                 {
                     //добавляем
                     var v = new AllResources();
@@ -451,16 +451,16 @@ namespace Social.Views
 
             try
             {
-                List<Social.Models.Location> supplierlist = data.listLocation;
+                List<Social.Models.Location> list = data.listLocation;
                 // создаем таблицу, если она не создана
                 App.database.CreateTable<AllLocation>();
                 //удалим старые данные
                 string q1 = "DELETE FROM alllocation WHERE(conference_id= ?)";
-                App.database.Execute(q1, supplierlist[0].conference_id);
+                App.database.Execute(q1, list[0].conference_id);
 
                 List<AllLocation> al = new List<AllLocation>();
 
-                foreach (Social.Models.Location s in supplierlist)
+                foreach (Social.Models.Location s in list)
                 {
                     //добавляем
                     var v = new AllLocation();
@@ -490,7 +490,7 @@ namespace Social.Views
 
             try
             {
-                List<Questions> supplierlist = data.listQuestions;
+                List<Questions> list = data.listQuestions;
 
                 await App.databaseAsync.CreateTableAsync<AllQuestions>();//создали таблицу
                 //удалим старые данные
@@ -499,7 +499,7 @@ namespace Social.Views
 
                 List<AllQuestions> al = new List<AllQuestions>();
 
-                foreach (Questions s in supplierlist)
+                foreach (Questions s in list)
                 {
                     //добавляем
                     var v = new AllQuestions();
@@ -527,7 +527,7 @@ namespace Social.Views
 
             try
             {
-                List<Person> supplierlist = data.listPerson;
+                List<Person> list = data.listPerson;
 
                 await App.databaseAsync.CreateTableAsync<AllPersons>();//создали таблицу
                 //удалим старые данные
@@ -537,7 +537,7 @@ namespace Social.Views
 
                 List<AllPersons> al = new List<AllPersons>();
 
-                foreach (Person s in supplierlist)
+                foreach (Person s in list)
                 {
                     //добавляем
                     var v = new AllPersons();
@@ -575,16 +575,16 @@ namespace Social.Views
 
             try
             {
-                List<ConferenceDay> supplierlist = data.listConferenceDay;
+                List<ConferenceDay> list = data.listConferenceDay;
                 // создаем таблицу, если она не создана
                 App.database.CreateTable<AllConferenceDay>();
                 //удалим старые данные
                 string q1 = "DELETE FROM allconferenceday WHERE (conference_id= ?)";
-                App.database.Execute(q1, supplierlist[0].Conference_id);
+                App.database.Execute(q1, list[0].Conference_id);
 
                 List<AllConferenceDay> al = new List<AllConferenceDay>();
 
-                foreach (ConferenceDay s in supplierlist)
+                foreach (ConferenceDay s in list)
                 {
                     //добавляем
                     var v = new AllConferenceDay();
@@ -611,16 +611,16 @@ namespace Social.Views
 
             try
             {
-                List<Topic> supplierlist = data.listTopic;
+                List<Topic> list = data.listTopic;
                 // создаем таблицу, если она не создана
                 App.database.CreateTable<AllTopic>();
                 //удалим старые данные
                 string q1 = "DELETE FROM alltopic WHERE (conference_day_id= ?)";
-                App.database.Execute(q1, supplierlist[0].Conference_day_id);
+                App.database.Execute(q1, list[0].Conference_day_id);
 
                 List<AllTopic> al = new List<AllTopic>();
 
-                foreach (Topic s in supplierlist)
+                foreach (Topic s in list)
                 {
                     //добавляем
                     var v = new AllTopic();
@@ -646,7 +646,7 @@ namespace Social.Views
             if (data.listConference.Count == 0) { return; }
             try
             {
-                List<Conference> supplierlist = data.listConference;
+                List<Conference> list = data.listConference;
                 // создаем таблицу, если она не создана
                 App.database.CreateTable<AllConference>();
                 //удалим старые данные
@@ -655,7 +655,7 @@ namespace Social.Views
 
                 List<AllConference> al = new List<AllConference>();
 
-                foreach (Conference s in supplierlist)
+                foreach (Conference s in list)
                 {//заполняем данные
                     var v = new AllConference();
                     v.title = s.Title;
